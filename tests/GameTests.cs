@@ -142,6 +142,13 @@ public class GameTests {
         Run("click Attack", "wait 0.3", "click Attack", "wait 0.3");
         Assert.InRange(first.Health, 52, 68);
         Assert.Single(Regex.Matches(Heard(), "sound: hit_"));
+
+        PlayerController.Instance.damage = 1;
+        for (int swing = 0; swing < 30; swing++) {
+            Run("click Attack", "wait 0.5");
+        }
+        string heard = Heard();
+        Assert.All(new[] { "hit_0", "hit_1", "hit_2" }, clip => Assert.Contains("sound: " + clip, heard));
         Run("move 0 -50", "click Attack", "wait 0.3");
         Assert.Contains("sound: attack", Heard());
     }

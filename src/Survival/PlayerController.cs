@@ -178,9 +178,7 @@ namespace Survival {
                 if (o != null) {
                     // Damage varies ±20% around the configured value.
                     o.GetHit(damage * Random.Range(0.8f, 1.2f));
-                    // Range(int, int) excludes the maximum, so only hit_0 and hit_1 are ever
-                    // chosen.
-                    UISounds.PlaySoundWithAudioSource("hit_" + Random.Range(0, 2));
+                    UISounds.PlaySoundWithAudioSource("hit_" + Random.Range(0, 3));
                 }
             }
             else {
