@@ -46,8 +46,12 @@ namespace UnityEngine {
 
         /// <summary>A zero normal leaves the vector as it is.</summary>
         public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) {
-            float sqrMag = N.Vector3.Dot(planeNormal.numerics, planeNormal.numerics);
-            return sqrMag < 1e-12f ? vector : vector - planeNormal * (N.Vector3.Dot(vector.numerics, planeNormal.numerics) / sqrMag);
+            float sqrMag = Dot(planeNormal, planeNormal);
+            return sqrMag < 1e-12f ? vector : vector - planeNormal * (Dot(vector, planeNormal) / sqrMag);
+        }
+
+        internal static float Dot(Vector3 a, Vector3 b) {
+            return N.Vector3.Dot(a.numerics, b.numerics);
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) {

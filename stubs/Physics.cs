@@ -70,8 +70,7 @@ namespace UnityEngine {
             hitInfo = new RaycastHit();
             float nearest = float.MaxValue;
             foreach (Collider c in Engine.Live<Collider>()) {
-                Vector3 toCenter = c.worldCenter - ray.origin;
-                float along = Mathf.Clamp(toCenter.x * ray.direction.x + toCenter.y * ray.direction.y + toCenter.z * ray.direction.z, 0, maxDistance);
+                float along = Mathf.Clamp(Vector3.Dot(c.worldCenter - ray.origin, ray.direction), 0, maxDistance);
                 if ((layerMask & (1 << c.gameObject.layer)) != 0 && along < nearest
                     && Vector3.Distance(ray.origin + ray.direction * along, c.worldCenter) <= radius + c.radius) {
                     nearest = along;
