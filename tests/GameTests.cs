@@ -169,7 +169,7 @@ public class GameTests {
             Run("click Attack", "wait 0.5");
         }
         Assert.Contains("dead=1", Run("move 0 -20"));
-        Assert.Contains("dead=0", Run("move 0 -40"));
+        Assert.Contains("dead=0", Run("move 0 -80"));
     }
 
     [Fact]

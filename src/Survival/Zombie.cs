@@ -93,8 +93,8 @@ namespace Survival {
                 float dist = PlayerController.Instance != null ? Vector3.Distance(PlayerController.Instance.transform.position, transform.position) : -100;
                 
                 // Hide above 60 units and unhide below 50; the band stops toggling at the
-                // boundary.
-                if (!character.isHidded && dist > 60) {
+                // boundary. Corpses are not hidden, so the Death state below still removes them.
+                if (state != ZombieAIState.Death && !character.isHidded && dist > 60) {
                     character.Hide();
                 }
                 else if(character.isHidded && dist < 50) {
