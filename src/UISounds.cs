@@ -75,6 +75,7 @@ public class UISounds : MonoBehaviour {
         // are not registered.
         if (Instance == null) {
             Instance = this;
+            Init();
             DontDestroyOnLoad(gameObject);
         }
     }

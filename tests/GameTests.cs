@@ -57,6 +57,10 @@ public class GameTests {
 
     [Fact]
     public void SoundSwitchFlipsTheButtonsStoresTheSettingAndClicksOnlyWhenOn() {
+        // A UISounds placed in the scene plays in place of the lazily loaded one.
+        var placed = new GameObject("UISounds");
+        placed.AddComponent<UISounds>().audioSource = placed.AddComponent<AudioSource>();
+        Run("wait 0.02");
         Assert.EndsWith("sound=off", Run("click SoundOn"));
         Assert.Equal(-1, PlayerPrefs.GetInt("SoundEnabled", 0));
         Assert.DoesNotContain("sound:", Heard());
