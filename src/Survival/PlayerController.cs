@@ -44,9 +44,9 @@ namespace Survival {
                 // Negative def means damage; only damage pushes the red overlay up, regeneration
                 // does not.
                 float def = value - _health;
-                // Death() runs before the clamp and on every set at or below zero, so each further
-                // hit on a dead player calls it again.
-                if (value <= 0) {
+                // Death() runs before the clamp, once: further hits on a dead player do not call it
+                // again.
+                if (value <= 0 && !isDead) {
                     Death();
                 }
                 _health = Mathf.Clamp(value, 0, maxHealth);
