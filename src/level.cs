@@ -47,7 +47,7 @@ public class level : MonoBehaviour {
 
             Quaternion rot = Quaternion.Euler(new Vector3(0, Random.Range(0, 360f), 0));
             // Raised one unit above the point; each point spawns once and is then removed.
-            GameObject zgo = Instantiate<GameObject>(zombiePref, zombiePoints[index].position+Vector3.up, rot);
+            Instantiate<GameObject>(zombiePref, zombiePoints[index].position+Vector3.up, rot);
             zombiePoints.RemoveAt(index);
             yield return new WaitForSeconds(2);
         }
